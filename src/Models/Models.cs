@@ -1,0 +1,34 @@
+using GALREVAN.Framework.Common;
+
+namespace GALREVAN.WidgetMng.Models.Navigation
+{
+    public class NavigationQueryModel : BaseQueryModel
+    {
+    }
+}
+
+namespace GALREVAN.WidgetMng.Models
+{
+    public class LayoutQueryModel : BaseQueryModel
+    {
+    }
+
+    /// <summary>
+    /// What a caller sends to save a layout; the application and the actor are given beside it.
+    /// </summary>
+    public class LayoutRequestModel
+    {
+        public Guid Id { get; set; }
+        public string? Name { get; set; }
+        public string? Markup { get; set; }
+    }
+
+    public class LayoutResponseModel
+    {
+        public Guid Id { get; set; }
+        public Guid ApplicationId { get; set; }
+        public string? Name { get; set; }
+        public string? Markup { get; set; }
+        public string? CreatedBy { get; set; }
+    }
+}

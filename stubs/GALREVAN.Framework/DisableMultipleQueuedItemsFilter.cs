@@ -1,0 +1,45 @@
+// A replacement for the maker's framework (GALREVAN.Framework.Hangfire), written from its callers on Hangfire.Core.
+using Hangfire.Client;
+using Hangfire.Common;
+using Hangfire.Server;
+
+namespace GALREVAN.Framework.Hangfire
+{
+    /// <summary>
+    /// Refuses a job while the same one (type, method, arguments) is queued: its key stays in the
+    /// Hangfire storage from creation until the job has been performed.
+    /// </summary>
+    public class DisableMultipleQueuedItemsFilter : JobFilterAttribute, IClientFilter, IServerFilter
+    {
+        public void OnCreating(CreatingContext context)
+        {
+            var key = Key(context.Job);
+            using (context.Connection.AcquireDistributedLock(key, TimeSpan.FromSeconds(10)))
+            {
+                context.Canceled = context.Connection.GetAllEntriesFromHash(key) != null;
+                if (!context.Canceled)
+                {
+                    using var transaction = context.Connection.CreateWriteTransaction();
+                    transaction.SetRangeInHash(key, [new("queued", DateTime.UtcNow.ToString("O"))]);
+                    transaction.Commit();
+                }
+            }
+        }
+
+        public void OnCreated(CreatedContext context)
+        {
+        }
+
+        // The key is taken before the job runs: a job may change its arguments (the paging fields).
+        public void OnPerforming(PerformingContext context) => context.Items[nameof(Key)] = Key(context.BackgroundJob.Job);
+
+        public void OnPerformed(PerformedContext context)
+        {
+            using var transaction = context.Connection.CreateWriteTransaction();
+            transaction.RemoveHash((string)context.Items[nameof(Key)]);
+            transaction.Commit();
+        }
+
+        private static string Key(Job job) => $"queued:{job.Type.FullName}.{job.Method.Name}:{SerializationHelper.Serialize(job.Args)}";
+    }
+}
