@@ -29,80 +29,50 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness.Tests
                 new ConfigurationBuilder().AddInMemoryCollection([new("ImportExport:PageSize", "2")]).Build(), _layoutLog);
         }
 
-        // 150 entries at the default page size of 100: a full page, then a short one.
-        private async Task<string> ExportNavigations()
-        {
-            await _navigationService.SaveAsync(_source, Enumerable.Range(0, 150)
-                .Select(i => new NavigationEntity { Id = Guid.NewGuid(), Url = $"/{i}" }).ToList(), new ActorModel());
-            await _navigations.ExportJsonNavigations(_source, _root, "navigations.json", new NavigationQueryModel());
-            return Path.Combine(_root, "navigations.json");
-        }
-
-        // 4 layouts at the configured page size of 2: two full pages, then an empty one.
-        private async Task<string> ExportLayouts()
-        {
-            await _layoutService.SaveAsync(_source, Enumerable.Range(0, 4)
-                .Select(i => new LayoutRequestModel { Id = Guid.NewGuid(), Name = $"{i}", Markup = $"<p>{i}</p>" }).ToList(), new ActorModel());
-            await _layouts.ExportJsonLayouts(_source, _root, "layouts.json", new LayoutQueryModel());
-            return Path.Combine(_root, "layouts.json");
-        }
-
         private Task<IEnumerable<NavigationEntity>> Navigations(Guid applicationId) =>
             _navigationService.GetAllAsync(applicationId, new NavigationQueryModel { CurrentPage = 1, PageSize = 1000 });
 
         [Fact]
-        public async Task NavigationExportReadsBackEveryPageWithoutSaving()
+        public async Task NavigationsExportReadBackAndImportOnlyUnderTheirSecret()
         {
-            var read = await _navigations.DecryptJsonNavigations(await ExportNavigations());
+            // 150 entries at the default page size of 100: a full page, then a short one.
+            await _navigationService.SaveAsync(_source, Enumerable.Range(0, 150)
+                .Select(i => new NavigationEntity { Id = Guid.NewGuid(), Url = $"/{i}" }).ToList(), new ActorModel());
+            await _navigations.ExportJsonNavigations(_source, _root, "navigations.json", new NavigationQueryModel());
+            var file = Path.Combine(_root, "navigations.json");
 
-            Assert.Equal(Enumerable.Range(0, 150).Select(i => $"/{i}"), read.Select(x => x.Url));
+            Assert.Equal(Enumerable.Range(0, 150).Select(i => $"/{i}"), (await _navigations.DecryptJsonNavigations(file)).Select(x => x.Url));
             Assert.Equal(["--- Export NavigationEntity json getting page 1. ---", "--- Export NavigationEntity json getting page 2. ---"],
                 _navigationLog.Collector.GetSnapshot().Select(x => x.Message));
+
+            await _navigations.ImportJsonNavigations(_target, file);
+            Assert.Equal(150, (await Navigations(_target)).Count(x => (x.ApplicationId, x.CreatedBy) == (_target, "ImportExportJob")));
+            Assert.Equal(150, (await Navigations(_source)).Count());
+
+            var other = new NavigationImportExportService(_navigationService, new TokenProviderSettings { Secret = "other" }, _navigationLog);
+            await Assert.ThrowsAnyAsync<System.Security.Cryptography.CryptographicException>(() => other.ImportJsonNavigations(Guid.Empty, file));
             Assert.Empty(await Navigations(Guid.Empty));
         }
 
         [Fact]
-        public async Task NavigationImportSavesUnderApplicationByFakeActor()
+        public async Task LayoutsExportReadBackAndImportMappedToRequests()
         {
-            await _navigations.ImportJsonNavigations(_target, await ExportNavigations());
-
-            var saved = await Navigations(_target);
-            Assert.Equal(150, saved.Count());
-            Assert.All(saved, x => Assert.Equal((_target, "ImportExportJob"), (x.ApplicationId, x.CreatedBy)));
-            Assert.Equal(150, (await Navigations(_source)).Count());
-        }
-
-        [Fact]
-        public async Task LayoutExportReadsBackEveryPage()
-        {
-            var read = await _layouts.DecryptJsonLayouts(await ExportLayouts());
-
+            // 4 layouts at the configured page size of 2: two full pages, then an empty one.
+            await _layoutService.SaveAsync(_source, Enumerable.Range(0, 4)
+                .Select(i => new LayoutRequestModel { Id = Guid.NewGuid(), Name = $"{i}", Markup = $"<p>{i}</p>" }).ToList(), new ActorModel());
+            await _layouts.ExportJsonLayouts(_source, _root, "layouts.json", new LayoutQueryModel());
+            var file = Path.Combine(_root, "layouts.json");
+            var read = await _layouts.DecryptJsonLayouts(file);
             Assert.Equal(Enumerable.Range(0, 4).Select(i => $"<p>{i}</p>"), read.Select(x => x.Markup));
             Assert.Equal(3, _layoutLog.Collector.Count);
-        }
 
-        [Fact]
-        public async Task LayoutImportMapsResponsesToRequestsAndSaves()
-        {
-            var file = await ExportLayouts();
             await _layouts.ImportJsonLayouts(_target, file);
-
-            var saved = await _layoutService.GetAllAsync(_target, new LayoutQueryModel { CurrentPage = 1, PageSize = 10 });
-            Assert.Equal((await _layouts.DecryptJsonLayouts(file)).Select(x => (x.Id, x.Name, x.Markup)), saved.Select(x => (x.Id, x.Name, x.Markup)));
-            Assert.All(saved, x => Assert.Equal((_target, "ImportExportJob"), (x.ApplicationId, x.CreatedBy)));
+            Assert.Equal(read.Select(x => (x.Id, x.Name, x.Markup, _target, (string?)"ImportExportJob")),
+                (await _layoutService.GetAllAsync(_target, new LayoutQueryModel { CurrentPage = 1, PageSize = 10 }))
+                .Select(x => (x.Id, x.Name, x.Markup, x.ApplicationId, x.CreatedBy)));
         }
 
-        [Fact]
-        public async Task FileUnderAnotherSecretDoesNotReadBack()
-        {
-            var file = await ExportNavigations();
-            var other = new NavigationImportExportService(_navigationService, new TokenProviderSettings { Secret = "other" }, _navigationLog);
-
-            await Assert.ThrowsAnyAsync<System.Security.Cryptography.CryptographicException>(() => other.ImportJsonNavigations(_target, file));
-            Assert.Empty(await Navigations(_target));
-        }
-
-        [Fact]
+        [Fact(Timeout = 30000)]
         public async Task SameExportIsNotQueuedAgainUntilPerformed()
         {
             var storage = new InMemoryStorage();

@@ -10,10 +10,7 @@ namespace GALREVAN.WidgetMng.Business
         Task<bool> SaveAsync(Guid applicationId, IEnumerable<LayoutRequestModel> layouts, ActorModel actor);
     }
 
-    /// <summary>
-    /// Keeps every application's layouts in memory as entities, mapped to and from the models; saved as
-    /// NavigationService saves.
-    /// </summary>
+    // Keeps entities in memory, mapped to and from the models; saves as NavigationService does.
     public class LayoutService : ILayoutService
     {
         private readonly List<LayoutEntity> _layouts = new();

@@ -10,10 +10,7 @@ namespace GALREVAN.WidgetMng.Business
         Task<bool> SaveAsync(Guid applicationId, IEnumerable<NavigationEntity> navigations, ActorModel actor);
     }
 
-    /// <summary>
-    /// Keeps every application's entries in memory; a save stamps them with the application and the
-    /// actor, replacing the application's entry of the same Id.
-    /// </summary>
+    // Keeps rows in memory; a save stamps them with the application and actor, replacing the same Id.
     public class NavigationService : INavigationService
     {
         private readonly List<NavigationEntity> _navigations = new();

@@ -13,9 +13,6 @@ namespace GALREVAN.WidgetMng.Models
     {
     }
 
-    /// <summary>
-    /// What a caller sends to save a layout; the application and the actor are given beside it.
-    /// </summary>
     public class LayoutRequestModel
     {
         public Guid Id { get; set; }

@@ -18,11 +18,7 @@ namespace GALREVAN.Framework.BackgroundProcesses.ImportExport
         private readonly TokenProviderSettings _tokenProviderSettings;
         private readonly int _pageSize;
 
-        protected BaseImportExportService(TokenProviderSettings tokenProviderSettings) : this(tokenProviderSettings, null)
-        {
-        }
-
-        protected BaseImportExportService(TokenProviderSettings tokenProviderSettings, IConfiguration? configuration)
+        protected BaseImportExportService(TokenProviderSettings tokenProviderSettings, IConfiguration? configuration = null)
         {
             _tokenProviderSettings = tokenProviderSettings;
             _pageSize = int.TryParse(configuration?[ImportExportConstants.PageSizeConfigKey], out var pageSize)

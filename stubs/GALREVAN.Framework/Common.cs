@@ -4,18 +4,14 @@ using System.Text.Json;
 
 namespace GALREVAN.Framework.Common
 {
-    /// <summary>
-    /// The paging fields that BaseImportExportService sets before each page is fetched.
-    /// </summary>
+    // The paging fields that BaseImportExportService sets.
     public class BaseQueryModel
     {
         public int CurrentPage { get; set; }
         public int PageSize { get; set; }
     }
 
-    /// <summary>
-    /// Who saves rows; a background job has none signed in, so the base hands on a fake one.
-    /// </summary>
+    // Who saves rows: a background job hands on a fake one.
     public class ActorModel
     {
         public string? Name { get; set; }
@@ -36,9 +32,6 @@ namespace GALREVAN.Framework.Common.Configs
 {
     public class TokenProviderSettings
     {
-        /// <summary>
-        /// The secret the export files are encrypted with.
-        /// </summary>
         public string Secret { get; set; } = string.Empty;
     }
 }
@@ -57,9 +50,7 @@ namespace GALREVAN.Framework.Common.Extensions
 {
     public static class EnumerableExtensions
     {
-        /// <summary>
-        /// A deep copy, through JSON.
-        /// </summary>
+        // A deep copy, through JSON.
         public static IEnumerable<T> Clone<T>(this IEnumerable<T> source) =>
             JsonSerializer.Deserialize<List<T>>(JsonSerializer.Serialize(source))!;
     }

@@ -5,10 +5,7 @@ using Hangfire.Server;
 
 namespace GALREVAN.Framework.Hangfire
 {
-    /// <summary>
-    /// Refuses a job while the same one (type, method, arguments) is queued: its key stays in the
-    /// Hangfire storage from creation until the job has been performed.
-    /// </summary>
+    // Refuses a job while the same one (type, method, arguments) is queued, until it has been performed.
     public class DisableMultipleQueuedItemsFilter : JobFilterAttribute, IClientFilter, IServerFilter
     {
         public void OnCreating(CreatingContext context)
@@ -20,7 +17,7 @@ namespace GALREVAN.Framework.Hangfire
                 if (!context.Canceled)
                 {
                     using var transaction = context.Connection.CreateWriteTransaction();
-                    transaction.SetRangeInHash(key, [new("queued", DateTime.UtcNow.ToString("O"))]);
+                    transaction.SetRangeInHash(key, [new("queued", "1")]);
                     transaction.Commit();
                 }
             }
