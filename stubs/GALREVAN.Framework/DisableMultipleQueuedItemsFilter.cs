@@ -28,12 +28,12 @@ namespace GALREVAN.Framework.Hangfire
         }
 
         // The key is taken before the job runs: a job may change its arguments (the paging fields).
-        public void OnPerforming(PerformingContext context) => context.Items[nameof(Key)] = Key(context.BackgroundJob.Job);
+        public void OnPerforming(PerformingContext context) => context.Items[nameof(DisableMultipleQueuedItemsFilter)] = Key(context.BackgroundJob.Job);
 
         public void OnPerformed(PerformedContext context)
         {
             using var transaction = context.Connection.CreateWriteTransaction();
-            transaction.RemoveHash((string)context.Items[nameof(Key)]);
+            transaction.RemoveHash((string)context.Items[nameof(DisableMultipleQueuedItemsFilter)]);
             transaction.Commit();
         }
 
