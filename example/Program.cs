@@ -22,10 +22,10 @@ var layouts = new LayoutImportExportService(layoutService, settings,
     new ConfigurationBuilder().AddInMemoryCollection([new("ImportExport:PageSize", "2")]).Build(), logs.CreateLogger<LayoutImportExportService>());
 Guid source = Guid.NewGuid(), target = Guid.NewGuid();
 var root = Path.Combine(Path.GetTempPath(), "widgetmng-example");
+var admin = new ActorModel { Name = "admin" };
 
-await navigationService.SaveAsync(source, [new() { Id = Guid.NewGuid(), Name = "Home", Url = "/" }], new ActorModel { Name = "admin" });
-await layoutService.SaveAsync(source, new[] { "main", "wide", "print" }.Select(x => new LayoutRequestModel { Id = Guid.NewGuid(), Name = x, Markup = x }),
-    new ActorModel { Name = "admin" });
+await navigationService.SaveAsync(source, [new() { Id = Guid.NewGuid(), Name = "Home", Url = "/" }], admin);
+await layoutService.SaveAsync(source, new[] { "main", "wide", "print" }.Select(x => new LayoutRequestModel { Id = Guid.NewGuid(), Name = x, Markup = x }), admin);
 await navigations.ExportJsonNavigations(source, root, "navigations.json", new NavigationQueryModel());
 await layouts.ExportJsonLayouts(source, root, "layouts.json", new LayoutQueryModel());
 Print("read back", await navigations.DecryptJsonNavigations($"{root}/navigations.json"));

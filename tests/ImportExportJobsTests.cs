@@ -24,8 +24,9 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness.Tests
 
         public ImportExportJobsTests()
         {
-            _navigations = new(_navigationService, new TokenProviderSettings { Secret = "secret" }, _navigationLog);
-            _layouts = new(_layoutService, new TokenProviderSettings { Secret = "secret" },
+            var settings = new TokenProviderSettings { Secret = "secret" };
+            _navigations = new(_navigationService, settings, _navigationLog);
+            _layouts = new(_layoutService, settings,
                 new ConfigurationBuilder().AddInMemoryCollection([new("ImportExport:PageSize", "2")]).Build(), _layoutLog);
         }
 
