@@ -47,9 +47,9 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness
         public virtual async Task ExportJsonLayouts(Guid applicationId, string rootPath, string filename, LayoutQueryModel queryModel)
         {
             await HandleExportJsonFile(applicationId, rootPath, filename, queryModel,
-                async (x, @as) =>
+                async (x, qm) =>
                 {
-                    return await _layoutService.GetAllAsync(x, @as);
+                    return await _layoutService.GetAllAsync(x, qm);
                 });
         }
 
@@ -60,16 +60,16 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness
         public virtual async Task ImportJsonLayouts(Guid applicationId, string filePath)
         {
             await HandleImportJsonFile<System.Collections.Generic.IEnumerable<LayoutResponseModel>>(applicationId, filePath, true,
-                async (x, @as, fakeActor) =>
+                async (x, data, fakeActor) =>
                 {
                     // Read-back layouts are response models; each one is mapped to a request model
                     // before it can be saved.
-                    var layoutquery = @as.Select(x =>
+                    var layoutRequests = data.Select(layout =>
                     {
-                        return AutoMapperUtils.AutoMap<LayoutResponseModel, LayoutRequestModel>(x);
+                        return AutoMapperUtils.AutoMap<LayoutResponseModel, LayoutRequestModel>(layout);
                     });
 
-                    return await _layoutService.SaveAsync(x, layoutquery.Clone(), fakeActor);
+                    return await _layoutService.SaveAsync(x, layoutRequests.Clone(), fakeActor);
                 });
         }
 
