@@ -9,6 +9,7 @@ using GALREVAN.WidgetMng.Business;
 using GALREVAN.WidgetMng.Entities;
 using GALREVAN.WidgetMng.Models;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -18,7 +19,7 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness
     {
         public Task ExportJsonLayouts(Guid applicationId, string rootPath, string filename, LayoutQueryModel queryModel);
         public Task ImportJsonLayouts(Guid applicationId, string filePath);
-        public Task<System.Collections.Generic.IEnumerable<LayoutResponseModel>> DecryptJsonLayouts(string filePath);
+        public Task<IEnumerable<LayoutResponseModel>> DecryptJsonLayouts(string filePath);
     }
 
     /// <summary>
@@ -59,7 +60,7 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness
         [DisableMultipleQueuedItemsFilter]
         public virtual async Task ImportJsonLayouts(Guid applicationId, string filePath)
         {
-            await HandleImportJsonFile<System.Collections.Generic.IEnumerable<LayoutResponseModel>>(applicationId, filePath, true,
+            await HandleImportJsonFile<IEnumerable<LayoutResponseModel>>(applicationId, filePath, true,
                 async (x, data, fakeActor) =>
                 {
                     // Read-back layouts are response models; each one is mapped to a request model
@@ -73,11 +74,11 @@ namespace GALREVAN.WidgetMng.ImportExportBusiness
                 });
         }
 
-        public virtual async Task<System.Collections.Generic.IEnumerable<LayoutResponseModel>> DecryptJsonLayouts(string filePath)
+        public virtual async Task<IEnumerable<LayoutResponseModel>> DecryptJsonLayouts(string filePath)
         {
             // Passing false and Guid.Empty only reads the file back into layouts; nothing is saved
             // and no application is involved.
-            return await HandleImportJsonFile<System.Collections.Generic.IEnumerable<LayoutResponseModel>>(Guid.Empty, filePath, false);
+            return await HandleImportJsonFile<IEnumerable<LayoutResponseModel>>(Guid.Empty, filePath, false);
         }
 
         protected override void LogExportProgress<T>(int currentPage)
